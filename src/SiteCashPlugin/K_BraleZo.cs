@@ -126,8 +126,8 @@ namespace SiteCashPlugin
     #region Transaction Handling
     /// <summary>
     /// A new transaction starts at once only when nothing is pending or queued; otherwise it waits
-    /// in FIFO order. Reset runs inside the lock so Shutdown cannot see idle between the check and
-    /// the start.
+    /// in FIFO order. Reset and the start run inside the lock so Shutdown cannot see idle, and no
+    /// other debit can start, between the check and the start.
     /// </summary>
     private void QueueTransaction(k_Transaction ak_Transaction)
     {
@@ -143,8 +143,8 @@ namespace SiteCashPlugin
           mk_Idle.Reset();
           kBeginTrans = ak_Transaction;
         }
+        if(kBeginTrans != null) BeginTransaction(kBeginTrans);
       }
-      if(kBeginTrans != null) BeginTransaction(kBeginTrans);
     }
 
     /// <summary>
@@ -156,20 +156,24 @@ namespace SiteCashPlugin
       k_Transaction kTrans = null;
       lock(mk_Transactions)
       {
+        mk_PendingCall = null;
         if(mk_Transactions.Count > 0) 
         {
           kTrans = (k_Transaction)mk_Transactions[0];
           mk_Transactions.RemoveAt(0);
         }
         else mk_Idle.Set();
+        if(kTrans != null) BeginTransaction(kTrans);
       }
-      if(kTrans != null) BeginTransaction(kTrans);
     }
 
+    /// <summary>
+    /// Called inside the queue lock; mk_PendingCall marks the running call until it finishes.
+    /// </summary>
     private void BeginTransaction(k_Transaction ak_Transaction)
     {
       mk_Transaction = ak_Transaction;
-      ThreadPool.QueueUserWorkItem(new WaitCallback(StartCardRead));
+      mk_PendingCall = new WaitCallback(StartCardRead).BeginInvoke(null, null, null);
     }
 
     private void StartCardRead(object ak_State)
@@ -210,15 +214,13 @@ namespace SiteCashPlugin
       }
       catch(WebException exc)
       {
-        // After a web error the queue is not advanced; idle is set directly and any queued
-        // transactions stay waiting.
         Log(30, "Transaction failed " + mk_Transaction.GetId() 
           + ", ErrorText: " + exc.Message);
         // A result of -1 takes the error-dialog path in TransactionComplete, so nothing is
         // credited.
         TransactionComplete(mk_Transaction, mk_Transaction.mk_CardInfo, 
           string.Empty, mk_Transaction.mk_cyAmount, -1);
-        mk_Idle.Set();
+        BeginNextTransaction();
         return;
       }
     }
@@ -230,8 +232,6 @@ namespace SiteCashPlugin
       string s_ErrorText = String.Format(
         "{0} ({1})", ak_Result.ReturnText, ak_Result.ReturnCode);
 
-      // mk_PendingCall is only ever cleared here and never assigned, so QueueTransaction relies on
-      // the queue count alone.
       mk_PendingCall = null;
 
       decimal dAmount = 0;

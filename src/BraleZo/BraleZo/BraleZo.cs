@@ -18,7 +18,13 @@ namespace BraleZo.BraleZo {
             // Pay2 and Pay3 point at the same endpoint. The binding namespace and SOAP action, not
             // the URL, select which contract the server applies. Changing Url on one instance does
             // not affect the other class.
-            this.Url = "https://www.bralezo.net/Gateway/MXG/service/_2005_08_v4_0_0/pay.asmx";
+            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["BraleZo.Url"];
+            if ((urlSetting != null)) {
+                this.Url = urlSetting;
+            }
+            else {
+                this.Url = "https://www.bralezo.net/Gateway/MXG/service/_2005_08_v4_0_0/pay.asmx";
+            }
         }
         
         /// <summary>
@@ -174,7 +180,13 @@ namespace BraleZo.BraleZo {
     public class Pay3 : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         public Pay3() {
-            this.Url = "https://www.bralezo.net/Gateway/MXG/service/_2005_08_v4_0_0/pay.asmx";
+            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["BraleZo.Url"];
+            if ((urlSetting != null)) {
+                this.Url = urlSetting;
+            }
+            else {
+                this.Url = "https://www.bralezo.net/Gateway/MXG/service/_2005_08_v4_0_0/pay.asmx";
+            }
         }
         
         /// <summary>
