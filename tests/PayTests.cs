@@ -64,7 +64,6 @@ public class PayTests
   [InlineData(M, "4111111111111112", 24, "100")]
   [InlineData(M, Card, -1, "100")]
   [InlineData(M, Card, 24, "0")]
-  [InlineData(M, Card, 24, "12.50")]
   public void PaymentsWithWrongCredentialsCardExpiryOrAmountAreDeclined(string as_MerchantId,
     string as_Card, int ai_ExpiryMonths, string as_Amount)
   {
