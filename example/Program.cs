@@ -1,11 +1,11 @@
 // The host's part, done by the stand-in host objects of stubs/Host: creates the plug-in as the
 // kiosk host does, then debits cards, or opens the configuration dialog and saves its edits.
 using System;
-using System.Collections;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using CreditCardLib;
 using Host;
 using MSXML2;
 using SiteCashPlugin;
@@ -33,7 +33,7 @@ static class Program
     k_Gateway.Load(new XMLDOMNode(k_Settings.DocumentElement));
     k_Gateway.Init(new SiteCash(k_SiteKiosk, args[2], k_Device), new LogFile());
     Console.WriteLine("gateway: " + k_Gateway.DisplayName);
-    Console.WriteLine("cards: " + String.Join(", ", ((ArrayList)k_Gateway.CreditCards).ToArray()));
+    Console.WriteLine("cards: " + String.Join(", ", (e_CreditCardType[])k_Gateway.CreditCards));
 
     int i_Count = 0;
     for(int i = 3; i < args.Length; i += 3)

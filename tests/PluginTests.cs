@@ -76,10 +76,11 @@ public class PluginTests
       "<dinersclub>False</dinersclub><mastercard>True</mastercard><dancard>False</dancard>" +
       "<merchant-cat-enabled>True</merchant-cat-enabled><merchant-cat>c %fqdn%</merchant-cat>";
     k_BraleZo k_Gateway = new k_BraleZo();
-    Assert.Equal(5, ((ArrayList)k_Gateway.CreditCards).Count);
+    // an array of the card type, which COM hands to the host as a safearray
+    Assert.Equal(5, ((e_CreditCardType[])k_Gateway.CreditCards).Length);
     k_Gateway.Load(Node("<settings>" + s_Settings + "</settings>"));
-    Assert.Equal(new object[] { e_CreditCardType.e_CreditCard_Visa,
-      e_CreditCardType.e_CreditCard_MasterCard }, ((ArrayList)k_Gateway.CreditCards).ToArray());
+    Assert.Equal(new[] { e_CreditCardType.e_CreditCard_Visa,
+      e_CreditCardType.e_CreditCard_MasterCard }, (e_CreditCardType[])k_Gateway.CreditCards);
 
     k_BraleZo k_Loaded = new k_BraleZo();
     k_Loaded.Load(Node("<settings>" + Saved(k_Gateway) + "</settings>"));
@@ -178,6 +179,9 @@ public class PluginTests
     {
       Debit(k_Gateway, TestGateway.Card, 1m, 1);
       Debit(k_Gateway, TestGateway.Card, 2m, 2);
+      // the failure is handled on the host's thread, so not before its message loop runs
+      Thread.Sleep(500);
+      Assert.Empty(mk_SiteKiosk.UI.ShownDialogs);
       Pump(() => mk_SiteKiosk.UI.ShownDialogs.Count == 2);
     }
     finally
@@ -205,6 +209,32 @@ public class PluginTests
       String.Join(", ", ((ArrayList)mk_SiteKiosk.InternetAddresses).ToArray()),
       mk_SiteKiosk.FullyQualifiedDomainName),
       TestGateway.Server.Transactions.Last()["MerchantCategory"]);
+  }
+
+  [Fact]
+  public void ShutdownDuringADebitHandlesItsResultAndReturns()
+  {
+    SiteCash k_SiteCash = new SiteCash(mk_SiteKiosk, "EUR", null);
+    // the host's thread, which Shutdown blocks while the debit's result waits for it
+    Thread k_HostThread = new Thread(() =>
+    {
+      k_BraleZo k_Gateway = Started(k_SiteCash);
+      Debit(k_Gateway, TestGateway.Card, 5m, 1);
+      k_Gateway.Shutdown();
+    });
+    k_HostThread.IsBackground = true;
+    k_HostThread.Start();
+    Assert.True(k_HostThread.Join(20000), "Shutdown did not return");
+    Assert.Equal(5m, k_SiteCash.Balance);
+  }
+
+  [Fact]
+  public void AFixedStringDialogMessageKeepsItsTextOnReload()
+  {
+    IDialogMessage k_Message = (IDialogMessage)Activator.CreateInstance(
+      typeof(k_BraleZo).Assembly.GetType("SiteCashPlugin.k_DialogMessage"), "text", "title");
+    k_Message.Reload();
+    Assert.Equal("text", k_Message.Text);
   }
 
   [Fact]

@@ -217,9 +217,10 @@ namespace SiteCashPlugin
         Log(30, "Transaction failed " + mk_Transaction.GetId() 
           + ", ErrorText: " + exc.Message);
         // A result of -1 takes the error-dialog path in TransactionComplete, so nothing is
-        // credited.
-        TransactionComplete(mk_Transaction, mk_Transaction.mk_CardInfo, 
-          string.Empty, mk_Transaction.mk_cyAmount, -1);
+        // credited; like a gateway result, it is handled on the main thread.
+        mk_Control.Invoke(new TransactionCompleteDelegate(TransactionComplete), 
+          new object[] {mk_Transaction, mk_Transaction.mk_CardInfo, 
+          string.Empty, mk_Transaction.mk_cyAmount, -1});
         BeginNextTransaction();
         return;
       }
@@ -367,7 +368,7 @@ namespace SiteCashPlugin
         if(mk_Settings.mb_MasterCard) kList.Add(e_CreditCardType.e_CreditCard_MasterCard);
         if(mk_Settings.mb_DinersClub) kList.Add(e_CreditCardType.e_CreditCard_DinersClub);
         if(mk_Settings.mb_DanCard) kList.Add(e_CreditCardType.e_CreditCard_DC);
-        return kList;
+        return kList.ToArray(typeof(e_CreditCardType));
       }
     }
 
@@ -500,9 +501,9 @@ namespace SiteCashPlugin
       mb_ShuttingDown = true;
       // Queued requests are dropped without being reported; only the running one is awaited.
       lock(mk_Transactions) mk_Transactions.Clear();
-      // Blocks until the current transaction calls Set. If that transaction is waiting on Invoke
-      // to the same thread, the two block each other.
-      mk_Idle.WaitOne();
+      // Waits until the current transaction calls Set, handling messages meanwhile, so that its
+      // Invoke to this thread can run.
+      while(!mk_Idle.WaitOne(50, false)) Application.DoEvents();
       CleanUp();
       System.GC.Collect();
     }
@@ -600,6 +601,9 @@ namespace SiteCashPlugin
     [ComVisible(false)]
     private delegate void EndTransactionDelegate(BraleZoResult ak_Result, 
       k_Transaction ak_Transaction);
+    [ComVisible(false)]
+    private delegate void TransactionCompleteDelegate(k_Transaction ak_Transaction, 
+      ICreditCardInfo ak_CardInfo, string as_ErrorText, decimal ak_Amount, int ai_Result);
     #endregion
     #endregion
   }

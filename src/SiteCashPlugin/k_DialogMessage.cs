@@ -79,10 +79,11 @@ namespace SiteCashPlugin
       ms_Title = ak_StringTable.LoadString(mi_TitleStrID);
     }
     /// <summary>
-    /// Needs mk_SiteKiosk, so it only works for instances built in string-table mode.
+    /// Does nothing for fixed strings, which have no mk_SiteKiosk to load from.
     /// </summary>
     private void ReloadStrings()
     {
+      if(!mb_UseStringTable) return;
       ISiteSkin k_Skin = (ISiteSkin)mk_SiteKiosk.SiteSkin;
       IStringTable k_StringTable = (IStringTable)k_Skin.StringTable;
       ReloadStrings(k_StringTable);
