@@ -131,7 +131,6 @@ namespace SiteCashPlugin
     /// </summary>
     private void QueueTransaction(k_Transaction ak_Transaction)
     {
-      k_Transaction kBeginTrans = null;
       lock(mk_Transactions)
       {
         if(mk_PendingCall != null || mk_Transactions.Count > 0)
@@ -141,9 +140,8 @@ namespace SiteCashPlugin
         else
         {
           mk_Idle.Reset();
-          kBeginTrans = ak_Transaction;
+          BeginTransaction(ak_Transaction);
         }
-        if(kBeginTrans != null) BeginTransaction(kBeginTrans);
       }
     }
 
@@ -153,17 +151,16 @@ namespace SiteCashPlugin
     /// </summary>
     private void BeginNextTransaction()
     {
-      k_Transaction kTrans = null;
       lock(mk_Transactions)
       {
         mk_PendingCall = null;
         if(mk_Transactions.Count > 0) 
         {
-          kTrans = (k_Transaction)mk_Transactions[0];
+          k_Transaction kTrans = (k_Transaction)mk_Transactions[0];
           mk_Transactions.RemoveAt(0);
+          BeginTransaction(kTrans);
         }
         else mk_Idle.Set();
-        if(kTrans != null) BeginTransaction(kTrans);
       }
     }
 
